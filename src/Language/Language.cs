@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Language {
+    public class Language
+    {
+        
+    }
+}
