@@ -21,7 +21,11 @@ public static class Game {
 		GameObject ball = Make(GlobalVariables.RESOURCE_BALL);
 		ball.tag = GlobalVariables.TAG_BALL;
 		ball.AddComponent<SpriteRenderer>();
+		ball.AddComponent<CircleCollider2D>().radius = 0.25f;
+		ball.AddComponent<Ball>();
 		Resources.Register(GlobalVariables.RESOURCE_BALL, ball);
+		Resources.Register(GlobalVariables.RESOURCE_PARTICLE_SCORE, Make(GlobalVariables.RESOURCE_PARTICLE_SCORE).AddComponent<ParticleScore>().gameObject);
+		Resources.Register(GlobalVariables.RESOURCE_SPRITEBALL, Make(GlobalVariables.RESOURCE_SPRITEBALL).AddComponent<SpriteRenderer>().gameObject);
 	}
 
 	static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0) {
@@ -31,7 +35,8 @@ public static class Game {
 		return go;
 	}
 
-	// Scene 1, the game: the wheel at (0, -2), the balls' top anchor above it at (0, 5).
+	// Scene 1, the game: the wheel at (0, -2), the balls' top anchor above it at (0, 5). A ball comes
+	// in at most 36 degrees off the vertical, so the segment facing up is the nearest and met first.
 	static void BuildGame() {
 		GameObjective game = Make("GameObjective").AddComponent<GameObjective>();
 		GameObject menu = Make(GlobalVariables.NAME_MUI);
@@ -77,6 +82,7 @@ public static class Game {
 			GameObject segment = Make("Segment" + i, wheel, MathF.Cos(angle), MathF.Sin(angle));
 			segment.tag = GlobalVariables.TAG_COLOR;
 			segment.AddComponent<SpriteRenderer>().color = GlobalVariables.ARRAY_COLOR32_COLORS[i];
+			segment.AddComponent<CircleCollider2D>();
 		}
 		Make("Trail", wheel).AddComponent<TrailRenderer>();
 		Make("Panel").AddComponent<TouchInput>().trail = wheel.transform.GetChild(4).gameObject;

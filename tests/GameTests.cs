@@ -31,6 +31,8 @@ public class GameTests : IDisposable {
 		foreach (string command in commands) Game.Execute(command);
 	}
 
+	static Text Score() => GameObject.Find(GlobalVariables.NAME_TEXT_SCORE).GetComponent<Text>();
+	static Color32[] Palette() => Enumerable.Range(0, 4).Select(i => (Color32)Wheel().GetChild(i).GetComponent<SpriteRenderer>().color).ToArray();
 	static GameObject[] Balls() => GameObject.FindGameObjectsWithTag(GlobalVariables.TAG_BALL);
 	static Transform Wheel() => GameObject.FindGameObjectWithTag(GlobalVariables.TAG_PLAYER).transform;
 	static float Distance(GameObject ball) => (ball.transform.position - Wheel().position).magnitude;
@@ -193,5 +195,81 @@ public class GameTests : IDisposable {
 		Load();
 		Run("wait 0.02", "touch 30 10", "wait 0.02", "wait 0.02");
 		Assert.Equal(new Vector3(1.5f, -3.5f), GameObject.Find("Box").transform.position);
+	}
+
+	[Fact]
+	public void ABallCaughtOnItsColourScoresAndBurstsIntoTenSpritesThatDriftOutAndGo() {
+		Load();
+		Run("wait 0.02", "start");
+		PlayUntil(() => Score().text == "1");
+		Assert.Equal("Up", Score().GetComponent<Animator>().trigger);
+		GameObject burst = GameObject.Find(GlobalVariables.RESOURCE_PARTICLE_SCORE + "(Clone)");
+		Engine.Frame(1 / 60f);
+		Transform[] sprites = Enumerable.Range(0, burst.transform.childCount).Select(burst.transform.GetChild).ToArray();
+		float[] near = sprites.Select(t => (t.position - burst.transform.position).magnitude).ToArray();
+		Run("wait 1");
+		Assert.Equal(10, sprites.Length);
+		Assert.All(Enumerable.Range(0, 10), i => Assert.True((sprites[i].position - burst.transform.position).magnitude > near[i]));
+		Run("wait 4");
+		Assert.True(burst == null);
+	}
+
+	[Fact]
+	public void EachDifficultyKeepsItsOwnBestAlsoAfterTheSceneIsLoadedAgain() {
+		GameObjective game = Load();
+		Run("wait 0.02", "mode 1", "start");
+		PlayUntil(() => Score().text == "1");
+		Run("mode 0");
+		Assert.Equal("best: 0", game.MUI.transform.GetChild(1).GetComponent<Text>().text);
+		game = Load();
+		Run("wait 0.02", "mode 1");
+		Assert.Equal("best: 1", game.MUI.transform.GetChild(1).GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void ABallOnAnotherColourEndsTheRoundAndStartPlaysAgain() {
+		GameObjective game = Load();
+		Run("wait 0.02", "start");
+		PlayUntil(() => Score().text == "1");
+		PlayUntil(() => game.dialogGameOver.activeSelf, wrong: true);
+		Assert.Equal(("best score: 1", "Show", true, 0.35f), (game.dialogGameOver.transform.GetChild(0).GetComponent<Text>().text,
+			game.dialogGameOver.GetComponent<Animator>().trigger, game.recordIcon.activeSelf, game.music.volume));
+		Assert.Empty(Balls());
+		Run("wait 3");
+		Assert.Empty(Balls());
+		GlobalVariables.ScoreUp();
+		Assert.Equal("1", Score().text);
+
+		int spawns = Logs("Speed:").Length;
+		Run("start");
+		Assert.Equal((false, false, false, 1f), (game.dialogGameOver.activeSelf, game.tutorial.activeSelf, game.recordIcon.activeSelf, game.music.volume));
+		PlayUntil(() => Logs("Speed:").Length > spawns);
+		Assert.Equal("Speed: 4.06  Instance: 2.44", Logs("Speed:").Last());
+	}
+
+	[Fact]
+	public void AMutedRoundEndsSilentAndWithoutARecordWhenNoBestWasBeaten() {
+		GameObjective game = Load();
+		Run("wait 0.02", "sound", "start");
+		PlayUntil(() => game.dialogGameOver.activeSelf, wrong: true);
+		Assert.Equal((0f, false, "best score: 0"), (game.music.volume, game.recordIcon.activeSelf, game.dialogGameOver.transform.GetChild(0).GetComponent<Text>().text));
+	}
+
+	[Fact]
+	public void AtFortyTheFieldClearsAndTheSecondPalettePlaysUntilTheRoundEnds() {
+		GameObjective game = Load();
+		Run("wait 0.02", "mode 3", "start");
+		game.ScoreUp(39);
+		PlayUntil(() => Score().text == "40");
+		Engine.Frame(1 / 60f);
+		Assert.Empty(Balls());
+		Assert.Equal(GlobalVariables.ARRAY_COLOR32_COLORS2, Palette());
+		int spawns = Logs("Speed:").Length;
+		Run("wait 1.95");
+		Assert.Equal(spawns, Logs("Speed:").Length);
+		PlayUntil(() => Balls().Length > 0);
+		Assert.Contains((Color32)Balls()[0].GetComponent<SpriteRenderer>().color, GlobalVariables.ARRAY_COLOR32_COLORS2);
+		PlayUntil(() => game.dialogGameOver.activeSelf, wrong: true);
+		Assert.Equal(GlobalVariables.ARRAY_COLOR32_COLORS, Palette());
 	}
 }
