@@ -22,7 +22,6 @@ namespace UnityEngine {
 
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public override string ToString() => $"({x:F2}, {y:F2})";
 	}
 
 	public struct Vector3 {
@@ -70,7 +69,6 @@ namespace UnityEngine {
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis) {
 			float m = axis.magnitude;
-			if (m == 0) return identity;
 			float half = angle * MathF.PI / 360, s = MathF.Sin(half) / m;
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(half));
 		}
@@ -142,7 +140,6 @@ namespace UnityEngine {
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object o) => o is Color c && this == c;
 		public override int GetHashCode() => (r, g, b, a).GetHashCode();
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public struct Color32 {
