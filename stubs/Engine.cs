@@ -20,7 +20,7 @@ namespace UnityEngine {
 		public override int GetHashCode() => base.GetHashCode();
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			GameObject go = Clone(original as GameObject, null, (original as GameObject).name + "(Clone)");
+			GameObject go = Instantiate(original, null) as GameObject;
 			go.transform.position = position;
 			go.transform.rotation = rotation;
 			return go as T;

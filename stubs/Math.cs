@@ -68,8 +68,7 @@ namespace UnityEngine {
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis) {
-			float m = axis.magnitude;
-			float half = angle * MathF.PI / 360, s = MathF.Sin(half) / m;
+			float half = angle * MathF.PI / 360, s = MathF.Sin(half) / axis.magnitude;
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(half));
 		}
 

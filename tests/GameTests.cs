@@ -43,7 +43,7 @@ public class GameTests : IDisposable {
 	static void Aim(bool wrong) {
 		GameObject ball = Balls().OrderBy(Distance).FirstOrDefault();
 		if (ball == null) return;
-		int segment = Enumerable.Range(0, 4).First(i => Wheel().GetChild(i).GetComponent<SpriteRenderer>().color == ball.GetComponent<SpriteRenderer>().color);
+		int segment = Array.IndexOf(Palette(), (Color32)ball.GetComponent<SpriteRenderer>().color);
 		if (wrong) segment = (segment + 1) % 4;
 		float turn = (-90 * segment - Wheel().rotation.eulerAngles.z + 900) % 360 - 180;
 		if (Math.Abs(turn) > 0.01f) Run("drag Panel " + (2 * turn).ToString(CultureInfo.InvariantCulture));
