@@ -44,15 +44,16 @@ public class Ranking : MonoBehaviour
         
         UnityWebRequestAsyncOperation task = request.SendWebRequest();
         task.completed += Response;
+        task.completed += operation => request.Dispose ();
     }
 
 
     void GetJson (string uniqueId)
     {
-        Coroutine task = StartCoroutine (AsyncGetJson());
+        Coroutine task = StartCoroutine (AsyncGetJson (uniqueId));
     }
 
-    IEnumerator AsyncGetJson()
+    IEnumerator AsyncGetJson (string uniqueId)
     {
         UnityWebRequest webRequest = new UnityWebRequest();
         
@@ -65,6 +66,7 @@ public class Ranking : MonoBehaviour
 
             byte[] buffer = webRequest.downloadHandler.data;
             string result = Encoding.Default.GetString (buffer);
+            webRequest.Dispose ();
     }
 
     void Response (AsyncOperation asyncOperation)
@@ -76,7 +78,7 @@ public class Ranking : MonoBehaviour
     {
         string php;
 
-        php = "post_ranking.php?id=" + uniqueId + "&filename=data.json&string=" + GenerateJsonData (("222"), ("TestUser"), (10), (20), (30));
+        php = "post_ranking.php?id=" + uniqueId + "&filename=data.json&string=" + Uri.EscapeDataString (GenerateJsonData (("222"), ("TestUser"), (10), (20), (30)));
         Debug.Log (php);
         SendPhpRequest (host, php);
 

@@ -41,16 +41,20 @@ namespace UnityEngine.Networking {
 		public string url;
 		public string method = "GET";
 		public DownloadHandler downloadHandler;
+		readonly HttpClient client = new HttpClient();
 
 		// Sends a GET, whatever the method; a failed request leaves the data null.
 		public UnityWebRequestAsyncOperation SendWebRequest() {
 			UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
-			new HttpClient().GetByteArrayAsync(url).ContinueWith(task => {
+			client.GetByteArrayAsync(url).ContinueWith(task => {
 				if (task.IsCompletedSuccessfully && downloadHandler != null) downloadHandler.data = task.Result;
 				operation.Done();
 			});
 			return operation;
 		}
+
+		// Cancels the request if it is still under way.
+		public void Dispose() => client.Dispose();
 	}
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation { }
