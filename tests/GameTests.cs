@@ -140,7 +140,7 @@ public class GameTests : IDisposable {
 		Assert.Contains((Color32)ball.GetComponent<SpriteRenderer>().color, GlobalVariables.ARRAY_COLOR32_COLORS);
 		float distance = Distance(ball);
 		Engine.Frame(1 / 60f);
-		Assert.Equal(distance - (4 + step) / 60, Distance(ball), 4);
+		Assert.Equal(distance - (4 + step) / 60, Distance(ball), 1e-4);
 
 		int spawns = (int)MathF.Ceiling(Math.Max(maxSpeed - 4, 2.5f - minDelay) / step) + 1;
 		PlayUntil(() => Logs("Speed:").Length == spawns);
