@@ -25,7 +25,7 @@ public class GameObjective : MonoBehaviour {
 	/// <summary>
 	/// Balls spawned since start; destroyed ones stay as null entries and are skipped in Update.
 	/// </summary>
-	List<GameObject> _stack = new List<GameObject>(); //Lista con los objetos que se han mandado a instanciar.
+	List<GameObject> spawnedBalls = new List<GameObject>(); //Lista con los objetos que se han mandado a instanciar.
 
 	float moveSpeed = 4f; //Velocidad inicial de movimiento de los objetos <---
 	float instanceSpeed = 2.5f; //Velocidad inicial de instancia de los objetos <---
@@ -45,7 +45,7 @@ public class GameObjective : MonoBehaviour {
 	float default_MoveSpeed; //Copia de la velocidad inicial de movimiento de los objetos
 	float default_InstanceSpeed; //Copia de la velocidad inicial de instancia de los objetos
 
-	Color32 color2; //Siguiente color a seleccionar
+	Color32 targetColor; //Siguiente color a seleccionar
 	Vector3 pos; //Posicion de movimiento para animar el nario del menú.
 
 	/// <summary>
@@ -100,7 +100,7 @@ public class GameObjective : MonoBehaviour {
 	void Update(){
 		// Each frame moves 3.5 * deltaTime of the remaining way, so at 60 fps about 6% of the gap
 		// closes per frame and the color eases rather than snapping.
-		Color32 lerpColor = Color32.Lerp(nextColor.color, color2, Time.deltaTime * 3.5f); //Realizo un lerp con el color actual mas el siguiente color a seleccionar (MenuUI)
+		Color32 lerpColor = Color32.Lerp(nextColor.color, targetColor, Time.deltaTime * 3.5f); //Realizo un lerp con el color actual mas el siguiente color a seleccionar (MenuUI)
 		nextColor.color = lerpColor; //Asigno el resultado del lerpColor a la imagen del next color a mostrar en el MenuUI
 		nextColor2.color = lerpColor; //Asigno el resultado del lerdColor al SpriteRenderer del next color a mostrar en el TutorialUI
 		nario.transform.position = Vector3.MoveTowards(nario.transform.position, pos, Time.deltaTime * 3f); //Muevo el nario
@@ -130,12 +130,12 @@ public class GameObjective : MonoBehaviour {
 
 		if(pause == false){
 			// Iterates a copy so the list can grow while this loop runs.
-			foreach(GameObject bounceInstance in _stack.ToArray()){ //Recorro todos los objetos que estan en la lista de instanciaciones
+			foreach(GameObject ballInstance in spawnedBalls.ToArray()){ //Recorro todos los objetos que estan en la lista de instanciaciones
 
-				if(bounceInstance == null) continue; //Check si el objeto existe, sino directamente continua
+				if(ballInstance == null) continue; //Check si el objeto existe, sino directamente continua
 
 				// Speed is in units per second; moveSpeed grows with each spawn.
-				bounceInstance.transform.position = Vector3.MoveTowards(bounceInstance.transform.position, player.transform.position, Time.deltaTime * moveSpeed); //Muevo el objeto donde el vector target es la posicion del jugador
+				ballInstance.transform.position = Vector3.MoveTowards(ballInstance.transform.position, player.transform.position, Time.deltaTime * moveSpeed); //Muevo el objeto donde el vector target es la posicion del jugador
 			}
 		}
 	}
@@ -205,11 +205,11 @@ public class GameObjective : MonoBehaviour {
 			go.GetComponent<SpriteRenderer>().color = color; //Asigno el color al Ball 
 
 			// The menu and tutorial swatches show the color of the most recent spawn.
-			color2 = color; //Le asigno de una vez el siguiente color a seleccionar en los menú.
+			targetColor = color; //Le asigno de una vez el siguiente color a seleccionar en los menú.
 
 			go.transform.position = posField;
 
-			_stack.Add(go); //Se añade el objeto a la cola de objetos a mover.
+			spawnedBalls.Add(go); //Se añade el objeto a la cola de objetos a mover.
 
 			//Aumento de dificultad
 			if(difficult.Equals("Normal") == true){

@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class ParticleScore : MonoBehaviour {
 
-	List<GameObject> tempStack = new List<GameObject>();
-	List<Vector2> vectorStack = new List<Vector2>();
+	List<GameObject> particles = new List<GameObject>();
+	List<Vector2> targets = new List<Vector2>();
 
 	float radius = 30f;
 
@@ -20,19 +20,19 @@ public class ParticleScore : MonoBehaviour {
 			go.transform.position = this.gameObject.transform.position;
 			go.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 			go.GetComponent<SpriteRenderer>().color = GlobalVariables.RandomColor32();
-			tempStack.Add(go);
+			particles.Add(go);
 			// Each sprite gets a random target within 30 units of the spawn point, stored at the
 			// same index as the sprite.
-			vectorStack.Add(((Vector2)this.gameObject.transform.position) + Random.insideUnitCircle*radius);
+			targets.Add(((Vector2)this.gameObject.transform.position) + Random.insideUnitCircle*radius);
 		}
 		StartCoroutine(DestroySelf());
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		GameObject[] gos = tempStack.ToArray();
-		Vector2[] vectors = vectorStack.ToArray();
-		for(int i = 0; i < tempStack.ToArray().Length; i++){
+		GameObject[] gos = particles.ToArray();
+		Vector2[] vectors = targets.ToArray();
+		for(int i = 0; i < particles.ToArray().Length; i++){
 			GameObject go = gos[i];
 			// Lerp by deltaTime closes the gap quickly at first and more slowly after; over the 5
 			// second life the sprites never quite reach their targets.
