@@ -121,10 +121,9 @@ public class GameObjective : MonoBehaviour {
 			go.GetComponent<SpriteRenderer>().color = lerpColor; //Asigno el color lerp actual
 		}
 
-		// Both branches give 40, so editor and device switch at the same score. Equality means it
-		// fires only when the score lands exactly on 40; the flag stops it re-firing while the
-		// score stays there.
-		if(score == ((Application.isEditor == true) ? 40 : 40) && alreadyChangedMatrix32 == false){
+		// Equality means it fires only when the score lands exactly on 40; the flag stops it
+		// re-firing while the score stays there.
+		if(score == 40 && alreadyChangedMatrix32 == false){
 			ChangeMatrix32();
 		}
 
@@ -193,11 +192,7 @@ public class GameObjective : MonoBehaviour {
 
 			// Not used below; every ball spawns from the top object.
 			int cantBoxes = Random.Range (0, 4); //Guardo un valor entero al azar
-			GameObject docInstantiation;
-			Vector3 posField;
-
-			docInstantiation = top; //Instancia desde el top
-			posField = docInstantiation.transform.position;
+			Vector3 posField = top.transform.position; //Instancia desde el top
 			posField.x += Random.Range (-5f, 5f);
 
 			Color32 color = matrix32[Random.Range(0, matrix32.Length)]; //Selecciono un color al azar
@@ -288,7 +283,7 @@ public class GameObjective : MonoBehaviour {
 
 	void SetBestScoreText(){ //Cambia el texto del bestscore, dependiendo de la dificultad
 		MUI.transform.GetChild(1).GetComponent<Text>().text = Language.English.STRING_BEST + GetBestScore().ToString();
-		modeText.text = difficult.ToString();
+		modeText.text = difficult;
 	}
 
 	public void GameOver(){ //Muestra el dialogo de GameOver.

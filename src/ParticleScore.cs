@@ -32,11 +32,11 @@ public class ParticleScore : MonoBehaviour {
 	void Update () {
 		GameObject[] gos = particles.ToArray();
 		Vector2[] vectors = targets.ToArray();
-		for(int i = 0; i < particles.ToArray().Length; i++){
+		for(int i = 0; i < gos.Length; i++){
 			GameObject go = gos[i];
 			// Lerp by deltaTime closes the gap quickly at first and more slowly after; over the 5
 			// second life the sprites never quite reach their targets.
-			go.transform.position = Vector2.Lerp(go.transform.position, vectors[i], Time.deltaTime * 1f);
+			go.transform.position = Vector2.Lerp(go.transform.position, vectors[i], Time.deltaTime);
 		}
 	}
 

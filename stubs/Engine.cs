@@ -295,7 +295,6 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
-		public static bool isEditor => false;
 		// Stands in for the phone's browser.
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
 	}
