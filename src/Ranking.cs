@@ -50,14 +50,14 @@ public class Ranking : MonoBehaviour
 
     void GetJson (string uniqueId)
     {
-        Coroutine task = StartCoroutine (AsyncGetJson (uniqueId));
+        StartCoroutine (AsyncGetJson (uniqueId));
     }
 
     IEnumerator AsyncGetJson (string uniqueId)
     {
         UnityWebRequest webRequest = new UnityWebRequest();
         
-        webRequest.url = "http://game-server.example/read_json.php?id=" + uniqueId;
+        webRequest.url = host + "read_json.php?id=" + uniqueId;
         webRequest.method = "GET";
         webRequest.downloadHandler = new DownloadHandlerBuffer();
         UnityWebRequestAsyncOperation task = webRequest.SendWebRequest();
@@ -78,20 +78,20 @@ public class Ranking : MonoBehaviour
     {
         string php;
 
-        php = "post_ranking.php?id=" + uniqueId + "&filename=data.json&string=" + Uri.EscapeDataString (GenerateJsonData (("222"), ("TestUser"), (10), (20), (30)));
+        php = "post_ranking.php?id=" + uniqueId + "&filename=data.json&string=" + Uri.EscapeDataString (GenerateJsonData ("222", "TestUser", 10, 20, 30));
         Debug.Log (php);
         SendPhpRequest (host, php);
 
-        return (string.Empty);
+        return string.Empty;
     }
 
     string PostNormalRanking (int score)
     {
         string php;
 
-        php = "http://game-server.example/?post_ranking.php?id=" + uniqueId + "&filename=data.json&string=";
+        php = host + "?post_ranking.php?id=" + uniqueId + "&filename=data.json&string=";
 
-        return (php);
+        return php;
     }
 
     void PostHardRanking (int score)
